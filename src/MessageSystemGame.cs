@@ -209,7 +209,7 @@ namespace SillyText
                     e.GraphicsDeviceInformation.PresentationParameters.BackBufferFormat = mode.Format;
                     e.GraphicsDeviceInformation.PresentationParameters.BackBufferHeight = mode.Height;
                     e.GraphicsDeviceInformation.PresentationParameters.BackBufferWidth = mode.Width;
-                    e.GraphicsDeviceInformation.PresentationParameters.FullScreenRefreshRateInHz = mode.RefreshRate;
+                    // MonoGame picks the full screen refresh rate itself.
                     e.GraphicsDeviceInformation.PresentationParameters.IsFullScreen = true;
                 }
             }
