@@ -20,7 +20,7 @@ namespace SillyText
         Color[] titleColors = new Color[] { Color.Red, Color.Blue, Color.Green, Color.DarkOrange, Color.Purple, Color.Pink, Color.LightBlue, Color.DarkBlue, Color.Yellow, Color.Blue, Color.Green, Color.Magenta, Color.Purple };
         Color[] sides = new Color[] { Color.Black };
         Color[] shadows = new Color[] { new Color(120, 120, 120, 255) };
-        SillyChar testChar;
+        SillyWord testChar;
         SillyLine testLine;
         /// <summary>
         /// Holds the previous frame's pad state so buttons fire only on the press edge, not on
@@ -93,7 +93,7 @@ namespace SillyText
             // centred stick gives angle 0 and no shadow offset.
             testLine.ShadowDistance = (float)Math.Sqrt(pad.ThumbSticks.Left.X * pad.ThumbSticks.Left.X + pad.ThumbSticks.Left.Y * pad.ThumbSticks.Left.Y) * 100f;
             if ((pad.Buttons.LeftShoulder == ButtonState.Pressed && oldPad.Buttons.LeftShoulder == ButtonState.Released))
-                testLine.WanderState = SillyChar.WanderStates.wandering;
+                testLine.WanderState = SillyWord.WanderStates.wandering;
             if ((pad.Buttons.RightShoulder == ButtonState.Pressed && oldPad.Buttons.RightShoulder == ButtonState.Released))
                 testLine.StartTwizzle();
             // A and B both call Straighten with the same arguments.
@@ -104,7 +104,7 @@ namespace SillyText
             if ((pad.Buttons.X == ButtonState.Pressed && oldPad.Buttons.X == ButtonState.Released))
                 testLine.returnToPosition(100, 200);
             if ((pad.Buttons.Y == ButtonState.Pressed && oldPad.Buttons.Y == ButtonState.Released))
-                testLine.WanderState = SillyChar.WanderStates.returning;
+                testLine.WanderState = SillyWord.WanderStates.returning;
 
             // Must come after all the edge checks above; moving it earlier would make every press
             // look already held.

@@ -8,7 +8,7 @@ namespace SillyText
     /// One drawn glyph string with an edge layer, a drop shadow and optional rotation, twizzle and
     /// wander behaviours chained onto a shared delegate.
     /// </summary>
-    public class SillyChar
+    public class SillyWord
     {
         #region constants
         public const float MaxRotateSpeed = 10f;
@@ -51,6 +51,27 @@ namespace SillyText
         #endregion variables
 
         #region properties
+        public Color TextColor
+        {
+            set
+            {
+                charColor = value;
+            }
+        }
+        public Color SideColor
+        {
+            set
+            {
+                sideColor = value;
+            }
+        }
+        public Color ShadowColor
+        {
+            set
+            {
+                shadowColor = value;
+            }
+        }
         public float Width
         {
             get
@@ -68,7 +89,7 @@ namespace SillyText
         #endregion properties
 
         #region constructor and draw
-        public SillyChar(string inCharString, SpriteFont inCharFont, Color inCharColor, Color inSideColor, Color inShadowColor, Vector2 inCharPosition)
+        public SillyWord(string inCharString, SpriteFont inCharFont, Color inCharColor, Color inSideColor, Color inShadowColor, Vector2 inCharPosition, float nWidth)
         {
 
             charString = inCharString;
@@ -78,35 +99,36 @@ namespace SillyText
             shadowColor = inShadowColor;
 
             Vector2 sideDistances = charFont.MeasureString("n");
-            // Edge offset is a fifth of the width of "n" in this font, so it scales with font
-            // size.
-            sideDistance = sideDistances.X / 5;
+            // Everything is drawn at the scale that makes an "n" nWidth wide.
+            scale = nWidth / sideDistances.X;
+            // Edge offset is a fifth of the width of "n", so it scales with the drawn size.
+            sideDistance = nWidth / 5;
 
             Vector2 measure = inCharFont.MeasureString(charString);
-            widthValue = measure.X + sideDistance;
-            heightValue = measure.Y + sideDistance;
+            widthValue = measure.X * scale + sideDistance;
+            heightValue = measure.Y * scale + sideDistance;
             // Origin at the glyph centre makes rotation and scaling pivot around the middle.
             charOrigin = new Vector2(measure.X / 2, measure.Y / 2);
 
             // Stored position is the centre, so the passed top-left point is shifted by the
-            // origin.
-            charPosition = new Vector2(inCharPosition.X + charOrigin.X, inCharPosition.Y + charOrigin.Y);
+            // scaled origin.
+            charPosition = new Vector2(inCharPosition.X + charOrigin.X * scale, inCharPosition.Y + charOrigin.Y * scale);
         }
 
         public void Draw(SpriteBatch spriteBatch)
         {
-            Vector2 charPositionNow = new Vector2(charPosition.X + wanderX, charPosition.Y + wanderY);
+            Vector2 charPositionNow = new Vector2(charPosition.X + wanderX + OffsetX, charPosition.Y + wanderY + OffsetY);
             // Edge layer is offset toward the light angle by half of sideDistance.
             Vector2 dist = new Vector2((float)(sideDistance * (Math.Cos(LightAngle) / 2)), (float)(sideDistance * (Math.Sin(LightAngle) / 2))) + charPositionNow;
-            spriteBatch.DrawString(charFont, charString, dist, sideColor, rotation, charOrigin, 1.0f, SpriteEffects.None, 0.5f);
+            spriteBatch.DrawString(charFont, charString, dist, sideColor, rotation, charOrigin, scale, SpriteEffects.None, 0.5f);
 
 
             // Shadow is offset by half of ShadowDistance; at 100 that is 50 pixels along the light
             // angle.
             dist = new Vector2((float)(ShadowDistance * (Math.Cos(LightAngle) / 2)), (float)(ShadowDistance * (Math.Sin(LightAngle) / 2))) + charPositionNow;
 
-            // Shadow grows with distance: ShadowDistance 100 draws it at scale 2.
-            spriteBatch.DrawString(charFont, charString, dist, shadowColor, rotation, charOrigin, (1.0f + ShadowDistance / 100f), SpriteEffects.None, 0.5f);
+            // Shadow grows with distance: ShadowDistance 100 draws it at twice the face's scale.
+            spriteBatch.DrawString(charFont, charString, dist, shadowColor, rotation, charOrigin, scale * (1.0f + ShadowDistance / 100f), SpriteEffects.None, 0.5f);
 
             // Face is drawn last at layer depth 0 so it sits above the edge and shadow.
             spriteBatch.DrawString(charFont, charString, charPositionNow, charColor, rotation, charOrigin, scale, SpriteEffects.None, 0f);
@@ -237,6 +259,36 @@ namespace SillyText
             {
                 updateBehavior += new UpdateSillyChar(updateTwizzle);
                 isTwizzling = true;
+            }
+        }
+
+        public void StartTwizzle(float inTwizzleRotateLow, float inTwizzleRotateHigh, float inTwizzleRotateStep, float inTwizzleRotateSpeed)
+        {
+            twizzleRotateLow = inTwizzleRotateLow;
+            twizzleRotateHigh = inTwizzleRotateHigh;
+            twizzleRotateStep = inTwizzleRotateStep;
+            twizzleRotateSpeed = inTwizzleRotateSpeed;
+            if (!isTwizzling)
+            {
+                updateBehavior += new UpdateSillyChar(updateTwizzle);
+                isTwizzling = true;
+            }
+        }
+
+        public enum TwizzleStates { off, twizzling }
+        /// <summary>
+        /// Setting twizzling starts a twizzle with new random values; setting off stops it.
+        /// </summary>
+        public TwizzleStates TwizzleState
+        {
+            get
+            {
+                return isTwizzling ? TwizzleStates.twizzling : TwizzleStates.off;
+            }
+            set
+            {
+                if (value == TwizzleStates.off) StopTwizzle();
+                else StartTwizzle();
             }
         }
 
@@ -485,6 +537,110 @@ namespace SillyText
         }
 
         #endregion movement
+
+        #region flying
+        /// <summary>
+        /// moving is never a word's own state: a line reports it when its words disagree.
+        /// </summary>
+        public enum FlyInStates { flyingIn, flownIn, flyingOut, flownOut, moving }
+        private FlyInStates flyInStateValue = FlyInStates.flownIn;
+        /// <summary>
+        /// Fixed seed shared by all letters, so each run flies the same way.
+        /// </summary>
+        private static Random flyRandom = new Random(1);
+        // Default range of a flight in updates, used when FlyInState is set.
+        private int flyMinTicks = 30;
+        private int flyMaxTicks = 120;
+        private int flyTicksLeft;
+        private float flyTargetX;
+        private float flyTargetY;
+
+        /// <summary>
+        /// Added to the drawn position; 0 at the rest place.
+        /// </summary>
+        public float OffsetX = 0f;
+        public float OffsetY = 0f;
+
+        /// <summary>
+        /// Setting flyingIn or flyingOut starts that flight over the default range of updates;
+        /// the flown states are reached when a flight ends.
+        /// </summary>
+        public FlyInStates FlyInState
+        {
+            get
+            {
+                return flyInStateValue;
+            }
+            set
+            {
+                if (value == FlyInStates.flyingIn) StartFlyIn(flyMinTicks, flyMaxTicks);
+                if (value == FlyInStates.flyingOut) StartFlyOut(flyMinTicks, flyMaxTicks);
+            }
+        }
+
+        public bool IsMoving()
+        {
+            return flyInStateValue == FlyInStates.flyingIn || flyInStateValue == FlyInStates.flyingOut;
+        }
+
+        /// <summary>
+        /// Drops the word from above the top of the screen to its rest place in noOfTicks updates.
+        /// </summary>
+        public void StartFlyIn(int noOfTicks)
+        {
+            OffsetX = 0f;
+            OffsetY = -(charPosition.Y + 2 * heightValue + ShadowDistance);
+            startFly(FlyInStates.flyingIn, 0f, 0f, noOfTicks);
+        }
+
+        public void StartFlyIn(int minTicks, int maxTicks)
+        {
+            StartFlyIn(flyRandom.Next(minTicks, maxTicks + 1));
+        }
+
+        /// <summary>
+        /// Moves the word from where it is to past the left edge of the screen in noOfTicks updates.
+        /// </summary>
+        public void StartFlyOut(int noOfTicks)
+        {
+            startFly(FlyInStates.flyingOut, -(charPosition.X + 2 * widthValue + ShadowDistance), OffsetY, noOfTicks);
+        }
+
+        public void StartFlyOut(int minTicks, int maxTicks)
+        {
+            StartFlyOut(flyRandom.Next(minTicks, maxTicks + 1));
+        }
+
+        private void startFly(FlyInStates state, float targetX, float targetY, int noOfTicks)
+        {
+            if (!IsMoving())
+            {
+                updateBehavior += updateFly;
+            }
+            flyInStateValue = state;
+            flyTargetX = targetX;
+            flyTargetY = targetY;
+            flyTicksLeft = noOfTicks;
+        }
+
+        private void updateFly()
+        {
+            if (--flyTicksLeft <= 0)
+            {
+                // Lands exactly on the target.
+                OffsetX = flyTargetX;
+                OffsetY = flyTargetY;
+                updateBehavior -= updateFly;
+                flyInStateValue = flyInStateValue == FlyInStates.flyingIn ? FlyInStates.flownIn : FlyInStates.flownOut;
+            }
+            else
+            {
+                // An equal share of what is left each update makes a steady speed.
+                OffsetX += (flyTargetX - OffsetX) / (flyTicksLeft + 1);
+                OffsetY += (flyTargetY - OffsetY) / (flyTicksLeft + 1);
+            }
+        }
+        #endregion flying
 
         public void Update()
         {
