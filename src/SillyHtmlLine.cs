@@ -158,6 +158,8 @@ namespace SillyText
             float spaceWidth = font.MeasureString(" ").X * charScaling;
             float dashWidth = font.MeasureString("-").X * charScaling;
             float linesMaxLength = maxX - inPosition.X ;
+            // Width of a word as its letters are laid out: each one scaled, with its edge.
+            Func<string, float> layoutWidth = word => word.Sum(d => new SillyWord(d.ToString(), font, drawColor, sideColor, shadowColor, Vector2.Zero, nWidth).Width);
             while (true)
             {
                 // The widest X is sampled before each token, so the final X after the last token
@@ -210,7 +212,7 @@ namespace SillyText
                     if (nextItem.Length > 0)
                     {
                         // An entity moves to a new line when its measured width would pass maxX.
-                        if (drawPosition.X + font.MeasureString(nextItem).X > maxX)
+                        if (drawPosition.X + layoutWidth(nextItem) > maxX)
                         {
                             drawPosition.X = startPosition.X;
                             drawPosition.Y += lineSpacing;
@@ -229,7 +231,7 @@ namespace SillyText
                     {
                         // A word wider than a whole line always starts on a fresh line and is
                         // split letter by letter.
-                        if (font.MeasureString(nextItem).X > linesMaxLength)
+                        if (layoutWidth(nextItem) > linesMaxLength)
                         {
                             drawPosition.X = startPosition.X;
                             drawPosition.Y += lineSpacing;
@@ -260,7 +262,7 @@ namespace SillyText
                         else
                         {
                             // A word that fits on a line wraps as a whole rather than being split.
-                            if (drawPosition.X + font.MeasureString(nextItem).X > maxX)
+                            if (drawPosition.X + layoutWidth(nextItem) > maxX)
                             {
                                 drawPosition.X = startPosition.X;
                                 drawPosition.Y += lineSpacing;
