@@ -132,6 +132,36 @@ namespace SillyText
             }
         }
 
+        /// <summary>
+        /// Each letter starts its own random twizzle.
+        /// </summary>
+        public void StartTwizzle()
+        {
+            foreach (SillyWord s in line)
+            {
+                s.StartTwizzle();
+            }
+        }
+
+        /// <summary>
+        /// Each letter draws its own number of updates, from minTicks to maxTicks.
+        /// </summary>
+        public void Straighten(int minTicks, int maxTicks)
+        {
+            foreach (SillyWord s in line)
+            {
+                s.Straighten(rand.Next(minTicks, maxTicks + 1));
+            }
+        }
+
+        public void returnToPosition(int minTicks, int maxTicks)
+        {
+            foreach (SillyWord s in line)
+            {
+                s.returnToPosition(rand.Next(minTicks, maxTicks + 1));
+            }
+        }
+
         public SillyWord.WanderStates WanderState
         {
             get

@@ -58,7 +58,7 @@ namespace SillyText
             font = Content.Load<SpriteFont>("SillyFont");
             // Each letter draws in its own colour from titleColors, with one edge colour and one
             // shadow colour.
-            testLine = new SillyLine("JUMPINGLETTERS", new Vector2(30f, 300f), titleColors, sides, shadows, font);
+            testLine = new SillyLine("JUMPINGLETTERS", new Vector2(30f, 300f), titleColors, sides, shadows, font, font.MeasureString("n").X);
         }
 
         /// <summary>

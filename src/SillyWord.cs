@@ -509,6 +509,7 @@ namespace SillyText
                     wanderY = 0f;
                     updateBehavior -= updateReturn;
                     isReturning = false;
+                    WanderState = WanderStates.off;
             }
             else
             {
@@ -525,12 +526,15 @@ namespace SillyText
 
         public void returnToPosition(int noOfTicks)
         {
-            if (!isReturning)
+            // Only a wandering letter is away from home. Its wander stops, so that it goes
+            // straight back, and is off once it is there.
+            if (!isReturning && wanderStateValue != WanderStates.off)
             {
                 // Per-tick share of the current offset; for example an offset of 50 over 100 ticks
                 // moves 0.5 each update. noOfTicks of 0 would divide by zero.
                 wanderXSpeed = wanderX / noOfTicks;
                 wanderYSpeed = wanderY / noOfTicks;
+                updateBehavior -= updateWander;
                 updateBehavior += updateReturn;
                 isReturning = true;
             }
