@@ -526,9 +526,9 @@ namespace SillyText
 
         public void returnToPosition(int noOfTicks)
         {
-            // Only a wandering letter is away from home. Its wander stops, so that it goes
+            // Only a letter away from home has a way back. Its wander stops, so that it goes
             // straight back, and is off once it is there.
-            if (!isReturning && wanderStateValue != WanderStates.off)
+            if (!isReturning && (wanderX != 0f || wanderY != 0f))
             {
                 // Per-tick share of the current offset; for example an offset of 50 over 100 ticks
                 // moves 0.5 each update. noOfTicks of 0 would divide by zero.
