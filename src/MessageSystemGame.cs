@@ -156,9 +156,9 @@ namespace SillyText
                 // New lines start flying in straight away, so the first message needs no FlyIn
                 // call.
                 headingString.FlyInState = SillyWord.FlyInStates.flyingIn;
-                // The body is placed 20 pixels below the heading's height.
+                // The body is placed 20 pixels below the heading's bottom.
                 ISillyText messageString = new SillyHtmlLine( feedMessage.BodyString, new Vector2(
-                    minDisplayX, headingString.Height + 20 ), messageColors[ nextColor ],
+                    minDisplayX, headingString.Y + headingString.Height + 20 ), messageColors[ nextColor ],
                     Color.Black, Color.Red, new Color( 0, 0, 0, 110 ), messageFont, nWidth, maxDisplayX );
                 messageString.FlyInState = SillyWord.FlyInStates.flyingIn;
 
@@ -440,8 +440,8 @@ namespace SillyText
             {
 
                 case DisplayState.starting:
-                    // This returns early while nothing has arrived, so the per-message Update
-                    // below is never reached with an empty list.
+                    // This returns early while nothing, or an empty batch, has arrived, so the
+                    // per-message Update below is never reached with an empty list.
                     if( newMessages )
                     {
                         loadMessages();
@@ -450,6 +450,11 @@ namespace SillyText
                         // The next fetch is requested as soon as a batch is used, so it can arrive
                         // while this set is showing.
                         messageReader.RequestUpdate();
+                        // An empty batch leaves nothing to show, so wait here for the next one.
+                        if( messages.Count == 0 )
+                        {
+                            return;
+                        }
                         state = DisplayState.fadingUp;
                     }
                     else
@@ -525,7 +530,12 @@ namespace SillyText
                             // Reset in both cases, so the index always points into the current
                             // list.
                             messageNo = 0;
-
+                            // An empty batch leaves nothing to show: wait for the next one.
+                            if( messages.Count == 0 )
+                            {
+                                state = DisplayState.starting;
+                                return;
+                            }
                         }
 
                         // start the next message on its way in

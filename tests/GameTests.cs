@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
 using Xunit;
@@ -12,6 +14,20 @@ namespace SillyText.Tests
         {
             base.Draw(gameTime);
             Shown = Screen.BackBuffer(GraphicsDevice);
+        }
+    }
+
+    /// <summary>
+    /// The board whose feed delivers a batch with no items until a test adds some.
+    /// </summary>
+    public class EmptyFeedBoard : BoardProbe
+    {
+        public JustMessages Feed;
+        protected override void LoadContent()
+        {
+            base.LoadContent();
+            Feed = (JustMessages)typeof(MessageSystemGame).GetField("messageReader", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
+            Feed.MessageLoadBuffer.Clear();
         }
     }
 
@@ -70,6 +86,27 @@ namespace SillyText.Tests
                 // Edges are black, shadows a translucent black.
                 Assert.True(Screen.Count(board.Shown, c => c == Color.Black) > 100);
                 Assert.True(Screen.Count(board.Shown, c => c.R == c.G && c.G == c.B && c.R > 130 && c.R < 160) > 500);
+                int headingBottom = Enumerable.Range(0, 480).Last(y => Screen.Count(board.Shown, c => c == Color.Green, 0, y, 799, y) > 0);
+                int bodyTop = Enumerable.Range(0, 480).First(y => Screen.Count(board.Shown, c => c == Color.Blue, 0, y, 799, y) > 0);
+                // The body starts 20 pixels below the heading's line.
+                Assert.True(bodyTop > headingBottom + 20);
+            });
+        }
+
+        [Fact]
+        public void BoardWaitsOutAnEmptyBatch()
+        {
+            Screen.With<EmptyFeedBoard>(board =>
+            {
+                for (int i = 0; i < 5; i++) board.RunOneFrame();
+                Assert.Equal(0, Screen.Count(board.Shown, c => c == Color.Green));
+                board.Feed.MessageLoadBuffer.Add(new MessageItem("Welcome", "<p>Hello</p>", "", FeedDescription.NullFeed, 1));
+                for (int i = 0; i < 125; i++) board.RunOneFrame();
+                Assert.True(Screen.Count(board.Shown, c => c == Color.Green) > 500);
+                // The next batch, taken in after the message has flown out, is empty again.
+                board.Feed.MessageLoadBuffer.Clear();
+                for (int i = 0; i < 400; i++) board.RunOneFrame();
+                Assert.Equal(0, Screen.Count(board.Shown, c => c == Color.Green));
             });
         }
 
