@@ -162,12 +162,12 @@ namespace SillyText
         private Object tag = null;
 
         /// <summary>
-        /// These entries are regular expressions, not literal text: '.' matches any character and
-        /// '?' is a quantifier.
+        /// These entries are regular expressions, not literal text: '.' matches any character, and a
+        /// literal '?' is escaped.
         /// </summary>
         static string[] badBits = 
         {
-                            @"<div>??</div>",
+                            @"<div>\?\?</div>",
                             @"<b>Body:</b>",
                             @"<div><b>Expires:</b> ../../....</div>"
                         };
@@ -180,8 +180,8 @@ namespace SillyText
             // get rid of various bad things
             foreach (string b in badBits)
             {
-                // Patterns are applied in order, so the '??' quantifiers above act before any
-                // remaining literal "??" is replaced with a space.
+                // Patterns are applied in order, so a "??" placeholder div is removed before any
+                // remaining "??" is replaced with a space.
                 inBodyString = Regex.Replace(inBodyString, b, "");
             }
             inBodyString = Regex.Replace(inBodyString, @"\?\?", " ");

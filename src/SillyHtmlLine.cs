@@ -92,12 +92,16 @@ namespace SillyText
                 }
                 char c = htmlText[textPos];
 
-                // Control characters such as \r\n are skipped, so line breaks in the source never
-                // reach the layout.
+                // Control characters such as \r\n end a word as a space does, and are otherwise
+                // skipped, so line breaks in the source never reach the layout.
                 if (Char.IsControl(c))
                 {
-                    textPos++;
-                    continue;
+                    if (tagOn || result.Length == 0)
+                    {
+                        textPos++;
+                        continue;
+                    }
+                    c = ' ';
                 }
                 if (c == '&')
                 {
@@ -229,12 +233,15 @@ namespace SillyText
                 {
                     if (nextItem.Length > 0)
                     {
-                        // A word wider than a whole line always starts on a fresh line and is
-                        // split letter by letter.
+                        // A word wider than a whole line starts on a fresh line, unless it is
+                        // already at the left edge, and is split letter by letter.
                         if (layoutWidth(nextItem) > linesMaxLength)
                         {
-                            drawPosition.X = startPosition.X;
-                            drawPosition.Y += lineSpacing;
+                            if (drawPosition.X > startPosition.X)
+                            {
+                                drawPosition.X = startPosition.X;
+                                drawPosition.Y += lineSpacing;
+                            }
                             foreach (char d in nextItem)
                             {
 
@@ -247,6 +254,8 @@ namespace SillyText
                                 {
                                     SillyWord t = new SillyWord("-", font, drawColor, sideColor,shadowColor, drawPosition, nWidth);
                                     line.Add(t);
+                                    if (drawPosition.X + t.Width > widthValue)
+                                        widthValue = drawPosition.X + t.Width;
                                     drawPosition.X = startPosition.X;
                                     drawPosition.Y += lineSpacing;
                                     // The letter is rebuilt because a SillyWord takes its position

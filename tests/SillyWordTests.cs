@@ -73,6 +73,8 @@ namespace SillyText.Tests
                 Assert.Equal(2.5f * Body(game, "a", 40, 760).Height, Body(game, "<p>a</p>", 40, 760).Height, 3);
                 Assert.Equal(Body(game, "<P>a</P>", 40, 760).Height, Body(game, "<p>a</p>", 40, 760).Height);
                 Assert.Equal(Body(game, "a\" b", 40, 760).Width, Body(game, "a&quot;&nbsp;b", 40, 760).Width);
+                // A line break between words parts them as a space does.
+                Assert.Equal(Body(game, "a b", 40, 760).Width, Body(game, "a\r\nb", 40, 760).Width);
             });
         }
 
