@@ -92,11 +92,11 @@ namespace SillyText
                 }
                 char c = htmlText[textPos];
 
-                // Control characters such as \r\n end a word as a space does, and are otherwise
-                // skipped, so line breaks in the source never reach the layout.
+                // Control characters such as \r\n count as a space outside a tag and are skipped
+                // inside one, so line breaks in the source never reach the layout.
                 if (Char.IsControl(c))
                 {
-                    if (tagOn || result.Length == 0)
+                    if (tagOn)
                     {
                         textPos++;
                         continue;
