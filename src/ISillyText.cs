@@ -18,7 +18,7 @@ namespace SillyText
 		void StartFlyIn(int ticks);
 		void StartFlyOut(int ticks);
 		void StartFlyOut(int minTicks, int maxTicks);
-		void StartTwizzle(float inTwizzleRotateLow, float inTwizzleRotateHigh, float inTwizzleRotateStep, float inTwizzleRorateSpeed);
+		void StartTwizzle(float inTwizzleRotateLow, float inTwizzleRotateHigh, float inTwizzleRotateStep, float inTwizzleRotateSpeed);
 		SillyWord.TwizzleStates TwizzleState { get; set; }
 		bool IsMoving();
 		void Update();

@@ -154,10 +154,10 @@ namespace SillyText
             htmlText = inHtmlText;
             textPos = 0;
             // measure the line spacing
-            Vector2 fontSize = font.MeasureString("n");
+            Vector2 nSize = font.MeasureString("n");
             // Scale that makes an "n" exactly nWidth wide. If "n" measures 10 and nWidth is 20,
             // the scale is 2, and an "M" 16 high gives a lineSpacing of 32.
-            float charScaling = nWidth / fontSize.X;
+            float charScaling = nWidth / nSize.X;
             float lineSpacing = font.MeasureString("M").Y * charScaling;
             float spaceWidth = font.MeasureString(" ").X * charScaling;
             float dashWidth = font.MeasureString("-").X * charScaling;
@@ -195,10 +195,10 @@ namespace SillyText
                     continue;
                 }
                 // Unrecognised entities fall through the switch unchanged and are drawn literally.
-                string kItem = nextItem.ToLower();
-                if (kItem.StartsWith("&"))
+                string lowerItem = nextItem.ToLower();
+                if (lowerItem.StartsWith("&"))
                 {
-                    switch (kItem)
+                    switch (lowerItem)
                     {
                         case "&nbsp;":
                             nextItem = " ";
@@ -252,10 +252,10 @@ namespace SillyText
                                 // position.
                                 if (drawPosition.X + s.Width + dashWidth > maxX)
                                 {
-                                    SillyWord t = new SillyWord("-", font, drawColor, sideColor,shadowColor, drawPosition, nWidth);
-                                    line.Add(t);
-                                    if (drawPosition.X + t.Width > widthValue)
-                                        widthValue = drawPosition.X + t.Width;
+                                    SillyWord hyphen = new SillyWord("-", font, drawColor, sideColor,shadowColor, drawPosition, nWidth);
+                                    line.Add(hyphen);
+                                    if (drawPosition.X + hyphen.Width > widthValue)
+                                        widthValue = drawPosition.X + hyphen.Width;
                                     drawPosition.X = startPosition.X;
                                     drawPosition.Y += lineSpacing;
                                     // The letter is rebuilt because a SillyWord takes its position
@@ -315,11 +315,11 @@ namespace SillyText
             }
         }
 
-        public void StartTwizzle(float inTwizzleRotateLow, float inTwizzleRotateHigh, float inTwizzleRotateStep, float inTwizzleRorateSpeed)
+        public void StartTwizzle(float inTwizzleRotateLow, float inTwizzleRotateHigh, float inTwizzleRotateStep, float inTwizzleRotateSpeed)
         {
             foreach (SillyWord s in line)
             {
-                s.StartTwizzle(inTwizzleRotateLow, inTwizzleRotateHigh, inTwizzleRotateStep, inTwizzleRorateSpeed);
+                s.StartTwizzle(inTwizzleRotateLow, inTwizzleRotateHigh, inTwizzleRotateStep, inTwizzleRotateSpeed);
             }
         }
 

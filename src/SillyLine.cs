@@ -78,13 +78,13 @@ namespace SillyText
             // out of step. With 3 char colours and 2 side colours, letter 3 gets char colour 0 and
             // side colour 1. An empty colour array throws IndexOutOfRangeException on the first
             // letter.
-            int sPos = 0;
-            int hPos = 0;
-            int tPos = 0;
+            int sideColorPos = 0;
+            int shadowColorPos = 0;
+            int charColorPos = 0;
             line = new SillyWord[text.Length] ;
             for(int letterPos = 0;letterPos< text.Length;letterPos++)
             {
-                SillyWord s = new SillyWord(text[letterPos].ToString(), font, charColors[tPos],sideColors[sPos], shadowColors[hPos], drawPosition, nWidth);
+                SillyWord s = new SillyWord(text[letterPos].ToString(), font, charColors[charColorPos],sideColors[sideColorPos], shadowColors[shadowColorPos], drawPosition, nWidth);
                 line[letterPos] = s;
                 // Each letter starts where the previous one ended, so Width is the sum of all
                 // letter widths.
@@ -92,9 +92,9 @@ namespace SillyText
                 // Height is the tallest single letter, and 0 for empty text.
                 if (line[letterPos].Height > heightValue) heightValue = line[letterPos].Height;
 
-                if(++tPos == charColors.Length) tPos = 0;
-                if (++sPos == sideColors.Length)    sPos = 0;
-                if (++hPos == shadowColors.Length) hPos = 0;
+                if(++charColorPos == charColors.Length) charColorPos = 0;
+                if (++sideColorPos == sideColors.Length)    sideColorPos = 0;
+                if (++shadowColorPos == shadowColors.Length) shadowColorPos = 0;
             }
             widthValue = drawPosition.X - inPosition.X ;
 
@@ -124,11 +124,11 @@ namespace SillyText
             }
         }
 
-        public void StartTwizzle(float inTwizzleRotateLow, float inTwizzleRotateHigh, float inTwizzleRotateStep, float inTwizzleRorateSpeed)
+        public void StartTwizzle(float inTwizzleRotateLow, float inTwizzleRotateHigh, float inTwizzleRotateStep, float inTwizzleRotateSpeed)
         {
             foreach (SillyWord s in line)
             {
-                s.StartTwizzle(inTwizzleRotateLow, inTwizzleRotateHigh, inTwizzleRotateStep, inTwizzleRorateSpeed);
+                s.StartTwizzle(inTwizzleRotateLow, inTwizzleRotateHigh, inTwizzleRotateStep, inTwizzleRotateSpeed);
             }
         }
 

@@ -98,9 +98,9 @@ namespace SillyText
             sideColor = inSideColor;
             shadowColor = inShadowColor;
 
-            Vector2 sideDistances = charFont.MeasureString("n");
+            Vector2 nSize = charFont.MeasureString("n");
             // Everything is drawn at the scale that makes an "n" nWidth wide.
-            scale = nWidth / sideDistances.X;
+            scale = nWidth / nSize.X;
             // Edge offset is a fifth of the width of "n", so it scales with the drawn size.
             sideDistance = nWidth / 5;
 
