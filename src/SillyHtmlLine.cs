@@ -261,7 +261,7 @@ namespace SillyText
                                     // The letter is rebuilt because a SillyWord takes its position
                                     // when it is constructed, and it must move to the start of the
                                     // new line.
-                                    s = new SillyWord(d.ToString(), font, drawColor, sideColor, shadowColor, drawPosition, nWidth); ;
+                                    s = new SillyWord(d.ToString(), font, drawColor, sideColor, shadowColor, drawPosition, nWidth);
                                 }
 
                                 drawPosition.X += s.Width;

@@ -84,8 +84,7 @@ namespace SillyText
             line = new SillyWord[text.Length] ;
             for(int letterPos = 0;letterPos< text.Length;letterPos++)
             {
-                SillyWord s = new SillyWord(text[letterPos].ToString(), font, charColors[charColorPos],sideColors[sideColorPos], shadowColors[shadowColorPos], drawPosition, nWidth);
-                line[letterPos] = s;
+                line[letterPos] = new SillyWord(text[letterPos].ToString(), font, charColors[charColorPos],sideColors[sideColorPos], shadowColors[shadowColorPos], drawPosition, nWidth);
                 // Each letter starts where the previous one ended, so Width is the sum of all
                 // letter widths.
                 drawPosition.X += line[letterPos].Width ;

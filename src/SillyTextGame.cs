@@ -88,7 +88,7 @@ namespace SillyText
             pad = GamePad.GetState(PlayerIndex.One);
             // Y is negated because the stick's Y axis points up while screen Y points down, so the
             // light angle matches the stick direction on screen.
-            testLine.LightAngle = (float)Math.Atan2(-pad.ThumbSticks.Left.Y, (double)pad.ThumbSticks.Left.X);
+            testLine.LightAngle = (float)Math.Atan2(-pad.ThumbSticks.Left.Y, pad.ThumbSticks.Left.X);
             // Stick deflection, about 0 to 1, scaled to a shadow offset of about 0 to 100; a
             // centred stick gives angle 0 and no shadow offset.
             testLine.ShadowDistance = (float)Math.Sqrt(pad.ThumbSticks.Left.X * pad.ThumbSticks.Left.X + pad.ThumbSticks.Left.Y * pad.ThumbSticks.Left.Y) * 100f;

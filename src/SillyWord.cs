@@ -315,11 +315,11 @@ namespace SillyText
 
             if (twizzleRotateSpeed > twizzleRotateHigh)
             {
-                twizzleRotateStep = (float)Math.Abs(twizzleRotateStep) * -1f;
+                twizzleRotateStep = Math.Abs(twizzleRotateStep) * -1f;
             }
             if (twizzleRotateSpeed < twizzleRotateLow)
             {
-                twizzleRotateStep = (float)Math.Abs(twizzleRotateStep);
+                twizzleRotateStep = Math.Abs(twizzleRotateStep);
             }
         }
         #endregion rotationtwizzle
@@ -439,11 +439,11 @@ namespace SillyText
 
                     if (wanderXSpeed > wanderXHigh)
                     {
-                        wanderXStep = (float)Math.Abs(wanderXStep) * -1;
+                        wanderXStep = Math.Abs(wanderXStep) * -1;
                     }
                     if (wanderXSpeed < wanderXLow)
                     {
-                        wanderXStep = (float)Math.Abs(wanderXStep);
+                        wanderXStep = Math.Abs(wanderXStep);
                     }
 
                     wanderY += wanderYSpeed;
@@ -451,11 +451,11 @@ namespace SillyText
 
                     if (wanderYSpeed > wanderYHigh)
                     {
-                        wanderYStep = (float)Math.Abs(wanderYStep) * -1;
+                        wanderYStep = Math.Abs(wanderYStep) * -1;
                     }
                     if (wanderYSpeed < wanderYLow)
                     {
-                        wanderYStep = (float)Math.Abs(wanderYStep);
+                        wanderYStep = Math.Abs(wanderYStep);
                     }
 
                     break;
@@ -466,11 +466,11 @@ namespace SillyText
 
                     if (wanderXSpeed > wanderXHigh)
                     {
-                        wanderXStep = (float)Math.Abs(wanderXStep) * -1;
+                        wanderXStep = Math.Abs(wanderXStep) * -1;
                     }
                     if (wanderXSpeed < wanderXLow)
                     {
-                        wanderXStep = (float)Math.Abs(wanderXStep);
+                        wanderXStep = Math.Abs(wanderXStep);
                     }
 
                     wanderY += wanderYSpeed;
@@ -478,11 +478,11 @@ namespace SillyText
 
                     if (wanderYSpeed > wanderYHigh)
                     {
-                        wanderYStep = (float)Math.Abs(wanderYStep) * -1;
+                        wanderYStep = Math.Abs(wanderYStep) * -1;
                     }
                     if (wanderYSpeed < wanderYLow)
                     {
-                        wanderYStep = (float)Math.Abs(wanderYStep);
+                        wanderYStep = Math.Abs(wanderYStep);
                     }
                     // Squared distance under 4 means within 2 pixels of home.
                     if ((wanderX * wanderX + wanderY * wanderY) < 4f)
